@@ -195,7 +195,6 @@ namespace Example
             Set(dialogue, "altFont", altFont);
 
             GameObject linePrefab = Host.Prefab("StoryLine");
-            Add<TextFontBehavior>(linePrefab);
             Add<Text>(linePrefab).font = stylized;
             Add<TypewriterTextBehavior>(linePrefab);
             Set(dialogue, "_text", linePrefab.GetComponent<Text>());

@@ -138,8 +138,8 @@ public class SceneDialogueManager : MonoBehaviour
 
 	/// <summary>
 	/// Out runs alpha from 1 down past 0 and then disables the image; In enables it first and runs
-	/// up past 1. With fadeSpeed 0.45, alpha changes by 0.45 per second here, so a fade takes about
-	/// 2.2 s.
+	/// up past 1. Alpha changes by 1 / fadeSpeed per second, so with 0.45 a fade takes about
+	/// 0.45 s.
 	/// </summary>
 	IEnumerator Fade(Image img, FadeDirection direction  )
 	{
@@ -193,8 +193,8 @@ public class SceneDialogueManager : MonoBehaviour
 		if (img != null)
 		{
 			img.color = new Color (img.color.r, img.color.g, img.color.b, alpha);
-			// Image fades multiply by fadeSpeed, while text fades divide by it.
-			alpha += Time.deltaTime * fadeSpeed * (direction == FadeDirection.Out?-1:1);
+			// Image fades divide by fadeSpeed, as text fades do.
+			alpha += Time.deltaTime * (1 / fadeSpeed) * (direction == FadeDirection.Out?-1:1);
 		}
 	}
 
@@ -202,8 +202,8 @@ public class SceneDialogueManager : MonoBehaviour
 		if (txt != null)
 		{
 			txt.color = new Color (txt.color.r, txt.color.g, txt.color.b, alpha);
-			// Here 1 / 0.45 gives about 2.2 alpha per second, so text fades in about 0.45 s, much
-			// faster than images. fadeSpeed must not be zero.
+			// Here 1 / 0.45 gives about 2.2 alpha per second, so text fades in about 0.45 s.
+			// fadeSpeed must not be zero.
 			alpha += Time.deltaTime * (1 / fadeSpeed) * (direction == FadeDirection.Out?-1:1);
 		}
 	}

@@ -347,7 +347,7 @@ namespace UnityEngine.SceneManagement
         public static Scene GetActiveScene() => Host.active;
         // Loads at the end of the frame.
         public static void LoadScene(int index, LoadSceneMode mode = LoadSceneMode.Single)
-            => Host.pendingLoad = new AsyncOperation { scene = index };
+            => Host.pendingLoad = new AsyncOperation { scene = index, allowSceneActivation = true };
         public static void LoadScene(string name) => LoadScene(Host.scenes.FindIndex(s => s.name == name));
         // Progress stops at 0.9 until allowSceneActivation.
         public static AsyncOperation LoadSceneAsync(int index)
