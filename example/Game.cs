@@ -132,9 +132,9 @@ namespace Example
         // The options shared by the main menu and the pause menu.
         static void Options(PauseMenuBehavior menu, GameObject panel, bool frontEnd)
         {
-            menu._volume = MakeButton("Volume", panel, "Volume: On", menu.ToggleSound, frontEnd).GetComponentInChildren<Text>();
-            menu._fullscreen = MakeButton("Mode", panel, "Mode: Windowed", menu.ToggleFullscreen, frontEnd).GetComponentInChildren<Text>();
-            menu._font = MakeButton("Font", panel, "Font: Stylized", menu.ToggleFontChoice, frontEnd).GetComponentInChildren<Text>();
+            menu._volume = MakeButton("Volume", panel, "Volume: On", menu.ToggleSound, frontEnd).transform.GetChild(0).GetComponent<Text>();
+            menu._fullscreen = MakeButton("Mode", panel, "Mode: Windowed", menu.ToggleFullscreen, frontEnd).transform.GetChild(0).GetComponent<Text>();
+            menu._font = MakeButton("Font", panel, "Font: Stylized", menu.ToggleFontChoice, frontEnd).transform.GetChild(0).GetComponent<Text>();
         }
 
         // ---- scenes ----
