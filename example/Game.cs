@@ -154,7 +154,7 @@ namespace Example
             GameObject main = Obj("MenuPanel", root), warning = Obj("ContentWarningPanel", root), options = Obj("OptionsPanel", root);
             warning.SetActive(false);
             options.SetActive(false);
-            menu._panel = main;
+            menu._panel = options;
             menu._panel_menu = main;
             menu._panel_cw = warning;
             OptionsButtonBehavior optionsSwitch = Add<OptionsButtonBehavior>(root);
