@@ -17,7 +17,7 @@ public class MossLeafTrimmerBehavior : MonoBehaviour
     {
         _col = GetComponent<CircleCollider2D>();
         _audio = GetComponent<AudioSource>();
-        
+        StartCoroutine(trimSound());
     }
 
     void CheatMode()
@@ -66,8 +66,8 @@ public class MossLeafTrimmerBehavior : MonoBehaviour
         if (Input.GetMouseButtonUp(0))
         {
             playTrimSound = false;
-            // StopCoroutine is given a new enumerator here, so it does not stop one that was
-            // started earlier.
+            // StopCoroutine is given a new enumerator here, so the loop started in Awake runs on
+            // and stops the sound itself.
             StopCoroutine(trimSound());
 
         }

@@ -31,7 +31,7 @@ public class PileManagerBehavior : _ObstacleBehavior {
     private bool pileComplete;
 
     void Awake() {
-        thisObstacle = "piles";
+        thisObstacle = "pile";
 
         _col = GetComponent<PolygonCollider2D>();
         _rig = GetComponent<Rigidbody2D>();

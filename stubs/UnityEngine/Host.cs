@@ -234,7 +234,9 @@ namespace UnityEngine
             try { scenes[index].build(); }
             finally { building = false; }
             Log($"scene loaded: {index} {active.name}");
-            foreach (GameObject g in all.Where(g => g.transform.parent == null && g.InWorld && g.activeInHierarchy).ToList()) Activate(g);
+            // Objects that an Awake spawns are woken as they are made; those already awake keep their state.
+            foreach (Component c in all.Where(g => g.InWorld && g.activeInHierarchy).SelectMany(g => g.components).ToList())
+                if (!c.awoken) Wake(c);
         }
 
         // Instantiate: copies the whole hierarchy, then wakes the copy.
@@ -278,7 +280,8 @@ namespace UnityEngine
         static void CopyFields(Component from, Component to, Func<object, object> remap)
         {
             bool script = from is MonoBehaviour;
-            Type stop = script ? typeof(MonoBehaviour) : typeof(Component);
+            // A transform keeps the place that CopyTree and the caller gave it; a RectTransform copies its size.
+            Type stop = script ? typeof(MonoBehaviour) : from is Transform ? typeof(Transform) : typeof(Component);
             for (Type t = from.GetType(); t != stop; t = t.BaseType)
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {

@@ -1,0 +1,2 @@
+A stone bench, worn smooth by years of sitting.
+-> END

@@ -1,0 +1,2 @@
+Someone carved two names into the bench.
+-> END

@@ -1,0 +1,2 @@
+The names are almost gone now.
+-> END

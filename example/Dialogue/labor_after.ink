@@ -1,0 +1,2 @@
+The statue looks out over the yard again.
+-> END
