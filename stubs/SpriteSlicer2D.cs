@@ -25,7 +25,7 @@ public static class SpriteSlicer2D
         List<List<Vector2>> parts = new List<List<Vector2>> { new List<Vector2>(outline.points) };
         for (int cut = 0; cut < numCuts; cut++)
         {
-            float angle = Random.Range(0f, Mathf.PI);
+            float angle = Random.Range(0f, (float)System.Math.PI);
             Vector2 normal = new Vector2(-Mathf.Sin(angle), Mathf.Cos(angle));
             List<List<Vector2>> next = new List<List<Vector2>>();
             foreach (List<Vector2> part in parts)

@@ -59,7 +59,6 @@ namespace UnityEngine
 
         public static void SetButton(bool held) => button = held;
         public static void PressKey(KeyCode key) => keysNext.Add(key);
-        public static void SetPointer(Vector3 screen) => Input.mousePosition = screen;
         // Points the mouse at a world point through the main camera.
         public static void SetPointerWorld(float x, float y)
         {
@@ -324,12 +323,6 @@ namespace UnityEngine
     {
         public static float deltaTime => 1f / 60;
         public static float time { get; internal set; }
-        public static float timeScale = 1;
-    }
-
-    public static class Debug
-    {
-        public static void Log(object message) => Host.Log("print: " + message);
     }
 }
 
@@ -346,12 +339,10 @@ namespace UnityEngine.SceneManagement
 
     public static class SceneManager
     {
-        public static int sceneCountInBuildSettings => Host.scenes.Count;
         public static Scene GetActiveScene() => Host.active;
         // Loads at the end of the frame.
         public static void LoadScene(int index, LoadSceneMode mode = LoadSceneMode.Single)
             => Host.pendingLoad = new AsyncOperation { scene = index, allowSceneActivation = true };
-        public static void LoadScene(string name) => LoadScene(Host.scenes.FindIndex(s => s.name == name));
         // Progress stops at 0.9 until allowSceneActivation.
         public static AsyncOperation LoadSceneAsync(int index)
             => Host.pendingLoad = new AsyncOperation { scene = index, allowSceneActivation = true };

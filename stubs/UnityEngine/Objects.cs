@@ -30,8 +30,6 @@ namespace UnityEngine
         public static T Instantiate<T>(T original, Transform parent) where T : Object => Host.Copy(original, parent, null);
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
             => Host.Copy(original, parent, (position, rotation));
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
-            => Host.Copy(original, null, (position, rotation));
 
         // Destroyed at the end of the frame.
         public static void Destroy(Object obj) { if (obj != null) Host.pendingDestroy.Add(obj); }
@@ -72,8 +70,6 @@ namespace UnityEngine
             active = value;
             if (!was && activeInHierarchy) Host.Activate(this);
         }
-
-        public bool CompareTag(string t) => tag == t;
 
         public T GetComponent<T>()
         {
@@ -153,7 +149,6 @@ namespace UnityEngine
                 if (value && awoken && gameObject.InWorld && gameObject.activeInHierarchy) Host.Enable(this);
             }
         }
-        public bool isActiveAndEnabled => _enabled && gameObject.activeInHierarchy;
     }
 
     public class MonoBehaviour : Behaviour
@@ -173,10 +168,6 @@ namespace UnityEngine
             foreach (Coroutine co in Host.coroutines) if (co.owner == this && co.stack.Contains(routine)) co.done = true;
         }
         public void StopCoroutine(Coroutine routine) { if (routine != null) routine.done = true; }
-        public void StopAllCoroutines()
-        {
-            foreach (Coroutine co in Host.coroutines) if (co.owner == this) co.done = true;
-        }
         public static void print(object message) => Host.Log("print: " + message);
     }
 
@@ -255,7 +246,6 @@ namespace UnityEngine
                 return new Vector3(p.x * localScale.x, p.y * localScale.y, p.z * localScale.z);
             }
         }
-        public Vector3 localPosition { get => local; set => local = value; }
         public Vector3 position
         {
             get => _parent == null ? local : _parent.TransformPoint(local);
@@ -266,8 +256,6 @@ namespace UnityEngine
             get => Quaternion.Euler(0, 0, WorldAngle);
             set => angle = value.angle - (_parent == null ? 0 : _parent.WorldAngle);
         }
-        public Quaternion localRotation { get => Quaternion.Euler(0, 0, angle); set => angle = value.angle; }
-        public Vector3 eulerAngles => rotation.eulerAngles;
 
         public Vector3 TransformPoint(Vector3 p)
         {
@@ -305,8 +293,6 @@ namespace UnityEngine.Events
     {
         internal List<UnityAction> listeners = new List<UnityAction>();
         public void AddListener(UnityAction call) => listeners.Add(call);
-        public void RemoveListener(UnityAction call) => listeners.Remove(call);
-        public void RemoveAllListeners() => listeners.Clear();
         public void Invoke() { foreach (UnityAction a in listeners.ToList()) a(); }
 
         // A copy whose listeners on copied objects call the copies.

@@ -11,7 +11,8 @@ namespace UnityEngine
     public class Rigidbody2D : Component
     {
         public RigidbodyType2D bodyType = RigidbodyType2D.Dynamic;
-        public float gravityScale = 1, mass = 1;
+        public float gravityScale = 1;
+
         public bool simulated = true;
         public Vector2 velocity;
         public bool isKinematic
@@ -21,7 +22,7 @@ namespace UnityEngine
         }
         public void AddForce(Vector2 force, ForceMode2D mode = ForceMode2D.Force)
         {
-            if (bodyType == RigidbodyType2D.Dynamic) velocity += force / mass * (mode == ForceMode2D.Impulse ? 1 : Time.deltaTime);
+            if (bodyType == RigidbodyType2D.Dynamic) velocity += force * (mode == ForceMode2D.Impulse ? 1 : Time.deltaTime);
         }
         // Dynamic bodies fall by gravityScale and move by their velocity.
         internal void Move()
@@ -34,9 +35,7 @@ namespace UnityEngine
 
     public abstract class Collider2D : Behaviour
     {
-        public bool isTrigger;
         public Vector2 offset;
-        public Rigidbody2D attachedRigidbody => GetComponent<Rigidbody2D>();
         public abstract Bounds bounds { get; }
         public abstract bool OverlapPoint(Vector2 point);
         internal abstract float Distance(Vector2 point);
@@ -47,8 +46,6 @@ namespace UnityEngine
     {
         Vector2[] _points = new Vector2[0];
         public Vector2[] points { get => (Vector2[])_points.Clone(); set => _points = (Vector2[])value.Clone(); }
-        public int pathCount => 1;
-        public Vector2[] GetPath(int index) => points;
         internal Vector2[] World() => _points.Select(p => (Vector2)transform.TransformPoint(p + offset)).ToArray();
         public override Bounds bounds => Bounds.FromPoints(World());
 
@@ -92,9 +89,6 @@ namespace UnityEngine
     public struct RaycastHit2D
     {
         public Collider2D collider { get; internal set; }
-        public Vector2 point { get; internal set; }
-        public float distance { get; internal set; }
-        public Transform transform => collider != null ? collider.transform : null;
         public static implicit operator bool(RaycastHit2D hit) => hit.collider != null;
     }
 
@@ -104,7 +98,6 @@ namespace UnityEngine
         public static implicit operator int(LayerMask m) => m.value;
         public static implicit operator LayerMask(int v) => new LayerMask { value = v };
         public static int NameToLayer(string name) => Host.layers.Where(l => l.Value == name).Select(l => l.Key).DefaultIfEmpty(-1).First();
-        public static string LayerToName(int layer) => Host.layers.TryGetValue(layer, out string n) ? n : "";
         public static int GetMask(params string[] names)
             => names.Select(NameToLayer).Where(l => l >= 0).Aggregate(0, (m, l) => m | 1 << l);
     }
@@ -131,7 +124,7 @@ namespace UnityEngine
             {
                 Vector2 p = origin + dir * d;
                 Collider2D hit = colliders.FirstOrDefault(c => c.OverlapPoint(p));
-                if (hit != null) return new RaycastHit2D { collider = hit, point = p, distance = d };
+                if (hit != null) return new RaycastHit2D { collider = hit };
             }
             return new RaycastHit2D();
         }
@@ -146,7 +139,7 @@ namespace UnityEngine
             foreach (Collider2D c in Colliders(mask))
             {
                 if (n >= results.Length) break;
-                if (c == collider || (c.isTrigger && !filter.useTriggers) || !Touch(collider, c)) continue;
+                if (c == collider || !Touch(collider, c)) continue;
                 results[n++] = c;
             }
             return n;

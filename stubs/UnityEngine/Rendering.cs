@@ -18,7 +18,6 @@ namespace UnityEngine
         // Coordinates are clamped to the edge, as with a clamped texture.
         public Color GetPixel(int x, int y) => pixels[Math.Clamp(y, 0, height - 1) * width + Math.Clamp(x, 0, width - 1)];
         public void SetPixel(int x, int y, Color color) => pixels[y * width + x] = color;
-        public void Apply() { }
     }
 
     public class Sprite : Object
@@ -53,7 +52,6 @@ namespace UnityEngine
     {
         public Sprite sprite;
         public Color color = Color.white;
-        public int sortingOrder;
         public override Bounds bounds
         {
             get
@@ -72,9 +70,8 @@ namespace UnityEngine
     {
         public Vector3[] vertices = new Vector3[0];
         public int[] triangles = new int[0];
-        public Bounds bounds { get; private set; }
         public void RecalculateNormals() { }
-        public void RecalculateBounds() => bounds = Bounds.FromPoints(vertices.Select(v => (Vector2)v));
+        public void RecalculateBounds() { }
     }
 
     public class MeshFilter : Component
@@ -84,7 +81,6 @@ namespace UnityEngine
 
     public class Camera : Behaviour
     {
-        public bool orthographic = true;
         public float orthographicSize = 5;
         // The enabled camera tagged "MainCamera".
         public static Camera main
@@ -111,8 +107,6 @@ namespace UnityEngine
 
     public class Light : Behaviour
     {
-        public Color color = Color.white;
-        public float intensity = 1;
     }
 
     // Keeps what it is told, to be read.

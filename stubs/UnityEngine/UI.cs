@@ -38,6 +38,6 @@ namespace UnityEngine.UI
 
     public class HorizontalLayoutGroup : Behaviour
     {
-        public bool childForceExpandHeight = true, childForceExpandWidth = true;
+        public bool childForceExpandHeight = true;
     }
 }
