@@ -31,6 +31,7 @@ namespace Example
                 Host.AddScene(scene.ToString(), () => BuildScene(index));
             }
             Host.LoadScene(0);
+            Host.Frame();
         }
 
         static void BuildScene(int index)

@@ -44,8 +44,9 @@ static class Play
     // Continues a saved game at the scene with the given build index, as the menu's Continue does.
     public static void Continue(int index)
     {
-        Launch();
-        File.WriteAllText(Path.Combine(Dir, "gamesave.save"), "{\"activeScene\":" + index + "}");
+        string dir = Directory.CreateTempSubdirectory("game").FullName;
+        File.WriteAllText(Path.Combine(dir, "gamesave.save"), "{\"activeScene\":" + index + "}");
+        Launch(dir);
         Do("wait 0.1", "click Continue", "wait 0.1");
         Assert.Equal(index, UnityEngine.SceneManagement.SceneManager.GetActiveScene().buildIndex);
     }
