@@ -109,7 +109,7 @@ namespace Example
 
         static GameObject Camera()
         {
-            GameObject cam = Obj("Main Camera", null, 0, 0);
+            GameObject cam = Obj("Main Camera");
             cam.tag = "MainCamera";
             Add<Camera>(cam);
             cam.transform.position = new Vector3(0, 0, -10);

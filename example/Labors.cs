@@ -161,7 +161,7 @@ namespace Example
             return statue;
         }
 
-        // A weed under each child of two roots, and the leaf pile.
+        // A weed under each child of two roots.
         static GameObject Weeds()
         {
             var roots = new[] { Obj("WeedRoot", null, -3.5f, -1.5f), Obj("WeedRoot", null, 3.5f, -1.5f) };

@@ -341,8 +341,7 @@ namespace UnityEngine.SceneManagement
     {
         public static Scene GetActiveScene() => Host.active;
         // Loads at the end of the frame.
-        public static void LoadScene(int index, LoadSceneMode mode = LoadSceneMode.Single)
-            => Host.pendingLoad = new AsyncOperation { scene = index, allowSceneActivation = true };
+        public static void LoadScene(int index, LoadSceneMode mode = LoadSceneMode.Single) => LoadSceneAsync(index);
         // Progress stops at 0.9 until allowSceneActivation.
         public static AsyncOperation LoadSceneAsync(int index)
             => Host.pendingLoad = new AsyncOperation { scene = index, allowSceneActivation = true };
