@@ -207,8 +207,8 @@ namespace Example
         static void Scenery()
         {
             Add<PolygonTester>(Obj("PolygonTester", null, 20, 20));
-            SpriteRenderer column = Art("Column", -6, 4, Blank(100, 100, Color.white));
-            column.transform.localScale = new Vector3(3, 1, 1);
+            SpriteRenderer column = Art("Column", -6, 4, Blank(50, 100, Color.white));
+            column.transform.localScale = new Vector3(1, 3, 1);
             Add<SpriteRepeater>(column.gameObject);
             GameObject parallax = Obj("Parallax");
             var layers = new Transform[3];

@@ -12,7 +12,7 @@ public class ContinueBehavior : MonoBehaviour
     {
 	    // The button hides itself when no save exists, so LoadGame is only reachable after a save
 	    // has been written.
-	    if (!File.Exists(Application.dataPath + "/gamesave.save"))
+	    if (!File.Exists(Application.persistentDataPath + "/gamesave.save"))
         {
             gameObject.SetActive(false);
         }
@@ -23,10 +23,10 @@ public class ContinueBehavior : MonoBehaviour
     public void LoadGame()
     {
         // if a save file exists
-        if (File.Exists(Application.dataPath + "/gamesave.save"))
+        if (File.Exists(Application.persistentDataPath + "/gamesave.save"))
         {
             // read the save file and parse the gamestate
-            SaveBehavior save = JsonUtility.FromJson<SaveBehavior>(File.ReadAllText(Application.dataPath + "/gamesave.save"));
+            SaveBehavior save = JsonUtility.FromJson<SaveBehavior>(File.ReadAllText(Application.persistentDataPath + "/gamesave.save"));
             // A save file that parses to nothing is ignored, and the scene stays where it is.
             if (save == null)
             {

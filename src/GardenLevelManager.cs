@@ -291,7 +291,7 @@ public class GardenLevelManager : MonoBehaviour
         SaveBehavior save = CreateSaveGameObject();
 
         //write the gamestate to a file with the extension .save
-        File.WriteAllText(Application.dataPath + "/gamesave.save", JsonUtility.ToJson(save));
+        File.WriteAllText(Application.persistentDataPath + "/gamesave.save", JsonUtility.ToJson(save));
     }
 
 }

@@ -185,7 +185,7 @@ public class MossLeafBehavior : MonoBehaviour
     {
         if(_PhaseActive)
         {
-            if(t < fadeTime)
+            if(t < 1)
             {
                 t += Time.deltaTime / fadeTime;
                 gameObject.GetComponent<SpriteRenderer>().material.color = Color.Lerp(startColor, endColor, t);

@@ -25,14 +25,13 @@ public class SpriteRepeater : MonoBehaviour
 
         GameObject newOne;
 
-        // One copy per whole unit of the scaled width, rounded; the template itself already fills
+        // One copy per whole unit of the scaled height, rounded; the template itself already fills
         // the first slot, so the loop starts at 1.
-        for (int i = 1; i < Mathf.Round(sprite.bounds.size.x); i++)
+        for (int i = 1; i < Mathf.Round(sprite.bounds.size.y); i++)
         {
             newOne = Instantiate(middle);
-            // Copies stack downward along Y, yet the spacing uses the X dimension, so this only
-            // lines up when the unscaled width and height match.
-            newOne.transform.position = transform.position - new Vector3(0, dimensions.x, 0) * i;
+            // Copies stack downward along Y, one unscaled height apart.
+            newOne.transform.position = transform.position - new Vector3(0, dimensions.y, 0) * i;
             newOne.transform.parent = transform;
         }
 

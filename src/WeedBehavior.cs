@@ -26,8 +26,8 @@ public class WeedBehavior : MonoBehaviour
             transform.localScale = new Vector2(-transform.localScale.x, transform.localScale.y);
         }
 
-        // Starting t at fadeTime keeps Update from lerping until a fade is started.
-        t = fadeTime;
+        // Starting t at 1 keeps Update from lerping until a fade is started.
+        t = 1;
     }
     public void TriggerListRemoval()
     {
@@ -61,10 +61,9 @@ public class WeedBehavior : MonoBehaviour
 
     public void Update()
     {
-        if(t < fadeTime)
+        if(t < 1)
         {
-            // t rises by deltaTime/fadeTime, so the lerp ends after about fadeTime squared
-            // seconds, while the loop stops at t >= fadeTime, past the end of the lerp.
+            // t rises by deltaTime/fadeTime, so the lerp ends after fadeTime seconds.
             t += Time.deltaTime / fadeTime;
             gameObject.GetComponent<SpriteRenderer>().material.color = Color.Lerp(startColor, endColor, t);
         }

@@ -244,14 +244,14 @@ public class LaborTests
     }
 
     [Fact]
-    public void SpriteRepeaterHidesItselfAndStacksRoundedWidthCopiesDownward()
+    public void SpriteRepeaterHidesItselfAndStacksRoundedHeightCopiesDownward()
     {
         Play.Continue(1);
         SpriteRenderer own = Play.Find("Column").GetComponent<SpriteRenderer>();
         Assert.False(own.enabled);
         List<Transform> copies = own.transform.Cast<Transform>().OrderByDescending(t => t.position.y).ToList();
         Assert.All(copies, c => Assert.Same(own.sprite, c.GetComponent<SpriteRenderer>().sprite));
-        // The column at (-6, 4) is 3 units wide: three copies a unit apart from its place down.
+        // The column at (-6, 4) is half a unit wide and 3 units tall: three copies a unit apart from its place down.
         Assert.Equal(new[] { 4f, 3f, 2f }, copies.Select(c => (float)Math.Round(c.position.y, 4)));
         Assert.All(copies, c => Assert.Equal(-6, c.position.x, 4));
     }

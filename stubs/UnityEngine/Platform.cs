@@ -29,7 +29,6 @@ namespace UnityEngine
     {
         public static bool isPlaying => true;
         public static int targetFrameRate = -1;
-        public static string dataPath => Host.Folder;
         public static string persistentDataPath => Host.Folder;
         public static void Quit() { Host.Log("quit"); Host.QuitRequested = true; }
         public static void OpenURL(string url) => Host.Log("open URL: " + url);
