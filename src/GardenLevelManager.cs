@@ -67,7 +67,7 @@ public class GardenLevelManager : MonoBehaviour
         {
             // If none is found and no prefab is assigned, amb stays null and the GetComponent
             // below throws.
-            amb = Instantiate(ambienceManager) as GameObject;
+            amb = Instantiate(ambienceManager);
         }
         // get reference to ambience manager
         _amb = amb.GetComponent<AmbienceManagerBehavior>();

@@ -182,8 +182,7 @@ public class MossBehavior : _ObstacleBehavior
 
     void GetImageColor(Vector2 point)
     {
-        SpriteRenderer _renderer = _art;
-        Texture2D _texture = _renderer.sprite.texture;
+        Texture2D _texture = _art.sprite.texture;
         Vector2 _texturePoint = TextureSpaceCoord(point);
         Color _color = _texture.GetPixel((int)_texturePoint.x, (int)_texturePoint.y);
         GameObject _leafChosen = mossLeaf._leaves[Random.Range(0, mossLeaf._leaves.Length )];

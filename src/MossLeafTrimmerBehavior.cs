@@ -40,8 +40,7 @@ public class MossLeafTrimmerBehavior : MonoBehaviour
 
         if (Input.GetMouseButton(0))
         {
-            ContactFilter2D filter;
-            filter = new ContactFilter2D();
+            ContactFilter2D filter = new ContactFilter2D();
             filter.useTriggers = true;
             filter.SetLayerMask(1 << 30);
 

@@ -50,7 +50,7 @@ public class PileTrimmer : MonoBehaviour {
 
             ContactFilter2D _leafFilter = new ContactFilter2D();
             _leafFilter.useTriggers = true;
-            _leafFilter.SetLayerMask(1048576);
+            _leafFilter.SetLayerMask(1 << 20);
 
             // The array length caps how many leaves are cut per frame, and extra overlaps are
             // dropped.
@@ -100,11 +100,8 @@ public class PileTrimmer : MonoBehaviour {
 
                     //Will only run if the object is one of the leaves we're trimming.
                     if (_hit.collider != null && _hit.collider.gameObject.layer == _leaf.gameObject.layer) {
-         
-                        GameObject _object = _hit.collider.gameObject;
-
                         // Recursion ends because IsTrimmed lets each leaf through only once.
-                        Trim(_object);
+                        Trim(_hit.collider.gameObject);
                     }
                 }
                 
