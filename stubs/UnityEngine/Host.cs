@@ -234,7 +234,7 @@ namespace UnityEngine
             finally { building = false; }
             Log($"scene loaded: {index} {active.name}");
             // Objects that an Awake spawns are woken as they are made; those already awake keep their state.
-            foreach (Component c in all.Where(g => g.InWorld && g.activeInHierarchy).SelectMany(g => g.components).ToList())
+            foreach (Component c in Live().SelectMany(g => g.components).ToList())
                 if (!c.awoken) Wake(c);
         }
 
